@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using CALNORIX;
-using Debugger;
 
 namespace WelveZo
 {
@@ -657,8 +656,7 @@ namespace WelveZo
 
 
 		/// <summary>
-		/// These fixed values are returned by the two getters below and are never changed by the
-		/// setters.
+		/// The vector that the two getters below return and the two setters set.
 		/// </summary>
 		static Vector3 v = new Vector3(1.2f,1.5f,2.6f);
 
@@ -678,10 +676,12 @@ namespace WelveZo
 
 		public static void setVector3LocalPosition(Vector3 x)
 		{
+			v = x;
 		}
 
 		public static void setInt3LocalPosition(float x,float y,float z)
 		{
+			v = new Vector3(x, y, z);
 		}
 
         /// <summary>

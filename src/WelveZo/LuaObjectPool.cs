@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using Debugger;
 
 namespace WelveZo
 {
@@ -247,14 +246,14 @@ namespace WelveZo
 			return NewGameObject( obj , parent);
 		}
 		
-		public int NewGameObject(GameObject obj, int parent)
+		public int NewGameObject(GameObject obj, int parent = ToLuaAccelerator.NULL)
 		{
 			int handle = addToPool(obj, parent);
 			return handle;
 		}
 		
 		
-		public int ForceNewGameObject(GameObject obj, int parent)
+		public int ForceNewGameObject(GameObject obj, int parent = ToLuaAccelerator.NULL)
 		{
 			int handle = addToPool(obj, parent);
 			return handle;

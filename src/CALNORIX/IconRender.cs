@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace CALNORIX
+{
+    /// <summary>
+    /// Empty component; scripts name it by its type id.
+    /// </summary>
+    public class IconRender : MonoBehaviour
+    {
+    }
+}

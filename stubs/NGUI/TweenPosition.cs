@@ -1,0 +1,6 @@
+// Stand-in for NGUI's TweenPosition (used by type only here).
+using UnityEngine;
+
+public class TweenPosition : MonoBehaviour
+{
+}

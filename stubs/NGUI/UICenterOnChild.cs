@@ -1,0 +1,6 @@
+// Stand-in for NGUI's UICenterOnChild (used by type only here).
+using UnityEngine;
+
+public class UICenterOnChild : MonoBehaviour
+{
+}

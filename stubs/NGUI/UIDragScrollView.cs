@@ -1,0 +1,6 @@
+// Stand-in for NGUI's UIDragScrollView (used by type only here).
+using UnityEngine;
+
+public class UIDragScrollView : MonoBehaviour
+{
+}

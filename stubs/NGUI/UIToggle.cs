@@ -1,0 +1,6 @@
+// Stand-in for NGUI's UIToggle (used by type only here).
+using UnityEngine;
+
+public class UIToggle : MonoBehaviour
+{
+}
