@@ -889,12 +889,16 @@ namespace CALNORIX
         }
 
         /// <summary>
-        /// Runs again from OnDestroy, so an explicit Release followed by destroy decrements
-        /// now_layer twice.
+        /// Runs again from OnDestroy; only the first run frees the layer.
         /// </summary>
         public void Release()
 
         {
+            if (have_release)
+            {
+                return;
+            }
+
             have_release = true;
 
 

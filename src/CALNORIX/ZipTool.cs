@@ -149,7 +149,7 @@ public static class ZipTool
     {
         try
         {
-            string root = Path.GetFullPath(dir);
+            string root = Path.GetFullPath(dir).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             using (ZipFile zip = new ZipFile(file))
             {
                 long total = 0, done = 0;

@@ -69,6 +69,8 @@ public class BuglyAgent
 	{
 		StringBuilder sb = new StringBuilder();
 		sb.AppendFormat("[Bugly] exception {0}: {1}\n  app {2} channel {3} version {4} user {5} scene {6}\n", name, reason, appId, channel, version, userId, sceneId);
+		sb.AppendFormat("  settings: debug {0}, auto quit {1}, report level {2}, delay {3}, exception handler {4}, crash reporter {5}/{6}\n",
+			debugMode, autoQuit, reportLevel, delay, exceptionHandler, crashEventType, crashErrorLogNum);
 		Append(sb, "scene data", sceneData);
 		if (extrasHandler != null)
 		{

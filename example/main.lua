@@ -1,0 +1,16 @@
+-- Example: compression through ZipTool and crash reporting through BuglyAgent.
+local text = string.rep('The quick brown fox jumps over the lazy dog. ', 20)
+local gz = ZipTool.GZIPCompress(text)
+local bz = ZipTool.BZIP2Compress(text, 9)
+print(('text %d bytes, gzip %d bytes, bzip2 %d bytes'):format(#text, #gz, #bz))
+print('gzip round trip:  ' .. ZipTool.GZIPDecompress(gz):sub(1, 44))
+print('bzip2 round trip: ' .. ZipTool.BZIP2DeCompress(bz):sub(1, 44))
+
+BuglyAgent.InitWithAppId('example-app')
+print('Bugly ' .. BuglyAgent.PluginVersion .. ', initialized: ' .. tostring(BuglyAgent.IsInitialized))
+local cb = BuglyAgent.LogCallbackDelegate(function(line, stack, level) print('log callback got: ' .. line) end)
+BuglyAgent.RegisterLogCallback(cb)
+BuglyAgent.DebugLog('example', 'compressed {0} bytes to {1}', #text, #gz)
+BuglyAgent.UnregisterLogCallback(cb)
+BuglyAgent.SetUserId('player-1')
+BuglyAgent.ReportException('ExampleError', 'a report written to the console', 'main.lua:16')
