@@ -23,14 +23,14 @@ namespace Tests
             }
 
             GameObject once = new GameObject("once");
-            once.AddComponent<UISprite>();
+            UISprite last = once.AddComponent<UISprite>();
             once.AddComponent<SpriteAnimTool>().SetSpriteNameAndNum("fx", 3);
             once.GetComponent<SpriteAnimTool>().isLoop = false;
             Engine.Step(0.1f);
             Engine.Step(0.1f);
             Assert.True(once != null);
             Engine.Step(0.1f);
-            Assert.Equal("fx3", once.GetComponent<UISprite>().spriteName);
+            Assert.Equal("fx3", last.spriteName);
             Assert.True(once == null);
             Object.Destroy(go);
             Engine.Step(0);

@@ -24,14 +24,14 @@ namespace CALNORIX
             for (int i = 0; i < source.keys.Count; i++)
             {
                 GameObject from = source.effects[i];
-                if (source.keys[i] != key || false)
+                if (source.keys[i] != key || (filterSource && !from.activeSelf))
                 {
                     continue;
                 }
                 GameObject effect = from;
                 if (transfer)
                 {
-                    
+                    source.keys.RemoveAt(i);
                     source.effects.RemoveAt(i--);
                 }
                 else

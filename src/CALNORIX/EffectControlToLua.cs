@@ -60,13 +60,10 @@ public class EffectControlToLua : ComponentToLua<EffectControl>
             ec.PlaybackSpeed = spped;
         }
 
-        /// <summary>
-        /// This method and the Simulate methods below only resolve the component and do nothing
-        /// else.
-        /// </summary>
         public static void EstimateDuration(int handle)
         {
             EffectControl ec = GetCom(handle);
+            ec.EstimateDuration();
         }
 
         public static void Pause(int handle)
@@ -96,21 +93,25 @@ public class EffectControlToLua : ComponentToLua<EffectControl>
         public static void Simulate(int handle, float time)
         {
             EffectControl ec = GetCom(handle);
+            ec.Simulate(time);
         }
 
         public static void SimulateDelta(int handle, float time, float deltaTime)
         {
             EffectControl ec = GetCom(handle);
+            ec.SimulateDelta(time, deltaTime);
         }
 
         public static void SimulateInit(int handle)
         {
             EffectControl ec = GetCom(handle);
+            ec.SimulateInit();
         }
 
         public static void SimulateStart(int handle)
         {
             EffectControl ec = GetCom(handle);
+            ec.SimulateStart();
         }
 
         public static void Stop(int handle)

@@ -17,16 +17,16 @@ namespace Nirvana
     }
 
     /// <summary>
-    /// Background music and sound effects without a sound device: Background is what plays now, and
-    /// each effect gets an AudioPlayer object of its own. Effects named by path or AssetID have no
-    /// loaded asset, so no known length: their player ends at the next frame.
+    /// Sound without a device: Background is what plays now; each effect gets an AudioPlayer object.
+    /// Effects named by path or AssetID have no loaded asset, so no length: their player ends at
+    /// the next frame.
     /// </summary>
     public class AudioManager : MonoBehaviour
     {
         private bool m_BgFlag = true;
         private bool m_EffectFlag = true;
 
-        /// <summary>The background playing (the path, AssetID or AudioItem given), null when none.</summary>
+        /// <summary>The background playing (path, AssetID or AudioItem), null when none.</summary>
         public object Background { get; private set; }
 
         /// <summary>Off stops the background and refuses new ones until it is on again.</summary>
