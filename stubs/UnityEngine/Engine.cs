@@ -19,8 +19,6 @@ namespace UnityEngine
         public static void Step(float deltaTime)
         {
             Time.deltaTime = deltaTime;
-            Time.time += deltaTime;
-            Time.frameCount++;
             foreach (string message in new[] { "Start", "Update", "LateUpdate" })
             {
                 foreach (GameObject go in s_Objects.ToArray())
@@ -52,8 +50,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime;
-        public static float time;
-        public static int frameCount;
     }
 
     public static class Screen

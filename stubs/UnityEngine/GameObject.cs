@@ -183,8 +183,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Copies the hierarchy below source with its components. Public and [SerializeField] fields are
-        /// copied, as Unity serializes them; references into the copied hierarchy point at the copies.
+        /// Copies the hierarchy below source with its components. Public fields are copied, as Unity
+        /// serializes them; references into the copied hierarchy point at the copies.
         /// Awake and OnEnable run on the copies once all of them exist.
         /// </summary>
         internal static GameObject CopyTree(GameObject source)
@@ -237,7 +237,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly)
+                    if (f.IsPublic && !f.IsInitOnly)
                     {
                         f.SetValue(to, Remap(f.GetValue(from), map));
                     }
