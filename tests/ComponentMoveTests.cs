@@ -56,6 +56,18 @@ namespace Tests
             Engine.Step(0.1f);
             Assert.True(Pos(obj) == new Vector3(4, 6, 0));
             Assert.Equal(1.0, Lua.Get("lands"));
+
+            int gone = G.New();
+            G.SetPosition(gone, new Vector3(-4, 0, 0));
+            CurverMoveToLua.SetPos(cm, gone, Lua.Fn("landed", "lands = 0 function landed() lands = lands + 1 end"));
+            G.Destroy(gone);
+            Engine.Step(0.1f);
+            Vector3 last = Pos(obj);
+            Assert.Equal(0.0, Lua.Get("lands"));
+            Engine.Step(0.1f);
+            Engine.Step(0.1f);
+            Assert.Equal(1.0, Lua.Get("lands"));
+            Assert.True(Pos(obj) == last);
         }
 
         [Fact]

@@ -7,7 +7,8 @@ namespace CALNORIX
     /// Flies its object to a target in `time` seconds along a curve: a quadratic Bezier whose
     /// control point is the midpoint moved by a random x in randX and a random y in randY (each a
     /// min, max range). The end follows the target if it moves; func is called once on arrival.
-    /// A null target has nowhere to go: the object stays and func is called at once.
+    /// A null target has nowhere to go: the object stays and func is called at once; so does a
+    /// target destroyed in flight, on the next frame.
     /// </summary>
     public class CurverMove : MonoBehaviour
     {
@@ -38,8 +39,13 @@ namespace CALNORIX
 
         void Update()
         {
-            if (!m_Flying || m_Target == null)
+            if (!m_Flying)
             {
+                return;
+            }
+            if (m_Target == null)
+            {
+                Arrive();
                 return;
             }
             m_Elapsed += Time.deltaTime;
