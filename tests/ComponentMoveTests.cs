@@ -36,6 +36,8 @@ namespace Tests
             Assert.True(Pos(cam) == new Vector3(10, 2, 0));
             Assert.Equal(40f, c.fieldOfView, 3);
             Assert.Equal(1.0, Lua.Get("camEnds"));
+            G.Destroy(cam);
+            Engine.Step(0);
         }
 
         [Fact]

@@ -96,13 +96,14 @@ namespace Tests
         public void UIEffectClipGivesMaterialsTheProjectedClip()
         {
             Camera cam = new GameObject("uicam").AddComponent<Camera>();
+            cam.cullingMask = 1 << 5;
             cam.transform.localPosition = new Vector3(1, 0, -10);
             cam.fieldOfView = 90;
             cam.targetTexture = new RenderTexture(200, 100, 0, RenderTextureFormat.ARGB32);
             UIPanel panel = new GameObject("panel").AddComponent<UIPanel>();
             panel.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
             panel.baseClipRegion = new Vector4(0, 0, 300, 200);
-            panel.anchorCamera = cam;
+            panel.gameObject.layer = 5;
             GameObject fx = new GameObject("fx");
             fx.transform.parent = panel.transform;
             UIEffectClip clip = fx.AddComponent<UIEffectClip>();
@@ -119,8 +120,20 @@ namespace Tests
             panel.transform.localPosition = new Vector3(1, 0, 0);
             Engine.Step(0.1f);
             AssertClip(new Vector4(-0.75f, -1, 0.75f, 1), a, b);
+
+            // A panel on a layer that no camera draws has no clip to give.
+            UIPanel undrawn = new GameObject("undrawn").AddComponent<UIPanel>();
+            undrawn.gameObject.layer = 9;
+            UIEffectClip none = new GameObject("fx2").AddComponent<UIEffectClip>();
+            none.panel = undrawn;
+            Renderer c = none.gameObject.AddComponent<MeshRenderer>();
+            c.materials[0].SetVector("_Clip", new Vector4(9, 9, 9, 9));
+            Engine.Step(0.1f);
+            AssertClip(new Vector4(9, 9, 9, 9), c);
             Object.Destroy(cam.gameObject);
             Object.Destroy(panel.gameObject);
+            Object.Destroy(undrawn.gameObject);
+            Object.Destroy(none.gameObject);
             Engine.Step(0);
         }
 

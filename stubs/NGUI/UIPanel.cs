@@ -6,7 +6,23 @@ public class UIPanel : MonoBehaviour
     public int depth;
     public Vector2 clipOffset;
     public Vector4 baseClipRegion = new Vector4(0, 0, 300, 200);
-    public Camera anchorCamera;
+
+    /// <summary>The camera that draws the panel: the first enabled Camera on an active object whose cullingMask holds the panel's layer; null when there is none.</summary>
+    public Camera anchorCamera
+    {
+        get
+        {
+            foreach (GameObject go in Engine.s_Objects)
+            {
+                Camera cam = go.GetComponent<Camera>();
+                if (cam != null && cam.enabled && go.activeInHierarchy && (cam.cullingMask & (1 << gameObject.layer)) != 0)
+                {
+                    return cam;
+                }
+            }
+            return null;
+        }
+    }
 
     public float width { get { return baseClipRegion.z; } }
     public float height { get { return baseClipRegion.w; } }
