@@ -6,6 +6,8 @@ public static class LuaBinder
 	public static void Bind(LuaState L)
 	{
 		CALNORIX_ZipToolWrap.Register(L);
+		CALNORIX_ZipTool_ZipInfoWrap.Register(L);
 		BuglyAgentWrap.Register(L);
+		LogSeverityWrap.Register(L);
 	}
 }

@@ -8,13 +8,14 @@ namespace Tests
     public class ZipToolWrapTests
     {
         const string Chunk = @"
-    function roundTrip(src, zip, dst)
+    function roundTrip(src, zip, dst, dirZip)
         local s = 'hello zip ' .. string.rep('abc', 50)
         local gz, bz = ZipTool.GZIPCompress(s), ZipTool.BZIP2Compress(s, 9)
         ZipTool.CreateZip(zip, src, true, '')
         local progress, result = {}, nil
         ZipTool.UnZipFile(dst, zip, function(ok) result = ok end, function(p) progress[#progress + 1] = p end, 0)
-        return ZipTool.GZIPDecompress(gz), ZipTool.BZIP2DeCompress(bz), result, table.concat(progress, ',')
+        local info = ZipTool.ZipDirectory(src, dirZip, '', true)
+        return ZipTool.GZIPDecompress(gz), ZipTool.BZIP2DeCompress(bz), result, table.concat(progress, ','), info.fileCount, info.size
     end
     function failures(dst, missing)
         local ok, msg = pcall(ZipTool.GZIPCompress, {})
@@ -39,12 +40,14 @@ namespace Tests
             File.WriteAllBytes(Path.Combine(src, "sub", "b.bin"), new byte[] { 0, 1, 2, 255, 0, 7 });
             using (LuaState L = NewState())
             {
-                object[] r = L.GetFunction("roundTrip").Call(src, Path.Combine(root, "a.zip"), dst);
+                object[] r = L.GetFunction("roundTrip").Call(src, Path.Combine(root, "a.zip"), dst, Path.Combine(root, "dir.zip"));
                 string s = "hello zip " + string.Concat(System.Linq.Enumerable.Repeat("abc", 50));
                 Assert.Equal(s, r[0]);
                 Assert.Equal(s, r[1]);
                 Assert.Equal(true, r[2]);
                 Assert.Matches("^(\\d+,)*100$", (string)r[3]);
+                Assert.Equal(2.0, r[4]);
+                Assert.Equal((double)new FileInfo(Path.Combine(root, "dir.zip")).Length, r[5]);
             }
             foreach (string f in Directory.GetFiles(src, "*", SearchOption.AllDirectories))
             {

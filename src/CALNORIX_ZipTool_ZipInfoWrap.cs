@@ -1,0 +1,71 @@
+using CALNORIX;
+using System;
+using LuaInterface;
+
+/// <summary>
+/// Lua class binding for ZipTool.ZipInfo: the ZipInfo that ZipTool.ZipDirectory pushes reads its
+/// three members as read-only vars.
+/// </summary>
+public class CALNORIX_ZipTool_ZipInfoWrap
+{
+	public static void Register(LuaState L)
+	{
+		L.BeginClass(typeof(ZipTool.ZipInfo), typeof(object), null);
+		L.RegFunction("__tostring", new LuaCSFunction(ToLua.op_ToString));
+		L.RegVar("zipFile", new LuaCSFunction(CALNORIX_ZipTool_ZipInfoWrap.get_zipFile), null);
+		L.RegVar("fileCount", new LuaCSFunction(CALNORIX_ZipTool_ZipInfoWrap.get_fileCount), null);
+		L.RegVar("size", new LuaCSFunction(CALNORIX_ZipTool_ZipInfoWrap.get_size), null);
+		L.EndClass();
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int get_zipFile(IntPtr L)
+	{
+		int result;
+		try
+		{
+			ZipTool.ZipInfo obj = (ZipTool.ZipInfo)ToLua.CheckObject(L, 1, typeof(ZipTool.ZipInfo));
+			LuaDLL.lua_pushstring(L, obj.zipFile);
+			result = 1;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, null);
+		}
+		return result;
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int get_fileCount(IntPtr L)
+	{
+		int result;
+		try
+		{
+			ZipTool.ZipInfo obj = (ZipTool.ZipInfo)ToLua.CheckObject(L, 1, typeof(ZipTool.ZipInfo));
+			ToLua.PushObject(L, obj.fileCount);
+			result = 1;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, null);
+		}
+		return result;
+	}
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int get_size(IntPtr L)
+	{
+		int result;
+		try
+		{
+			ZipTool.ZipInfo obj = (ZipTool.ZipInfo)ToLua.CheckObject(L, 1, typeof(ZipTool.ZipInfo));
+			ToLua.PushObject(L, obj.size);
+			result = 1;
+		}
+		catch (Exception e)
+		{
+			result = LuaDLL.toluaL_exception(L, e, null);
+		}
+		return result;
+	}
+}
