@@ -18,14 +18,14 @@ public class CALNORIX_ZipTool_ZipInfoWrap
 		L.EndClass();
 	}
 
-	[MonoPInvokeCallback(typeof(LuaCSFunction))]
-	private static int get_zipFile(IntPtr L)
+	/// <summary>Pushes the member of the ZipInfo at index 1; each getter pushes exactly one value.</summary>
+	private static int Push(IntPtr L, Func<ZipTool.ZipInfo, object> member)
 	{
 		int result;
 		try
 		{
 			ZipTool.ZipInfo obj = (ZipTool.ZipInfo)ToLua.CheckObject(L, 1, typeof(ZipTool.ZipInfo));
-			LuaDLL.lua_pushstring(L, obj.zipFile);
+			ToLua.PushObject(L, member(obj));
 			result = 1;
 		}
 		catch (Exception e)
@@ -36,36 +36,11 @@ public class CALNORIX_ZipTool_ZipInfoWrap
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
-	private static int get_fileCount(IntPtr L)
-	{
-		int result;
-		try
-		{
-			ZipTool.ZipInfo obj = (ZipTool.ZipInfo)ToLua.CheckObject(L, 1, typeof(ZipTool.ZipInfo));
-			ToLua.PushObject(L, obj.fileCount);
-			result = 1;
-		}
-		catch (Exception e)
-		{
-			result = LuaDLL.toluaL_exception(L, e, null);
-		}
-		return result;
-	}
+	private static int get_zipFile(IntPtr L) { return Push(L, o => o.zipFile); }
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
-	private static int get_size(IntPtr L)
-	{
-		int result;
-		try
-		{
-			ZipTool.ZipInfo obj = (ZipTool.ZipInfo)ToLua.CheckObject(L, 1, typeof(ZipTool.ZipInfo));
-			ToLua.PushObject(L, obj.size);
-			result = 1;
-		}
-		catch (Exception e)
-		{
-			result = LuaDLL.toluaL_exception(L, e, null);
-		}
-		return result;
-	}
+	private static int get_fileCount(IntPtr L) { return Push(L, o => o.fileCount); }
+
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
+	private static int get_size(IntPtr L) { return Push(L, o => o.size); }
 }
