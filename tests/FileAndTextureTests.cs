@@ -64,7 +64,14 @@ namespace Tests
             string got = null;
             SelectImage2.SelectPhoto(4, 1, p => { calls++; got = p; });
             SelectImage2.SelectPhoto(4, 1);
-            Environment.SetEnvironmentVariable("IMAGE_PICKER_FILE", null);
+            SelectImage2.StringFun retry = p => calls++;
+            SelectImage2.SelectPhoto(4, 1, p =>
+            {
+                // A retry that the camera has not answered when this callback returns.
+                Environment.SetEnvironmentVariable("IMAGE_PICKER_FILE", null);
+                SelectImage2.SelectFromCamera(4, 1, retry);
+            });
+            Assert.Same(retry, SelectImage2.m_fun);
             Assert.Equal(1, calls);
             Assert.True(File.Exists(got));
             File.Delete(got);
@@ -104,15 +111,15 @@ namespace Tests
             {
                 for (int j = 0; j < 4; j++)
                 {
-                    // Pixel (j, i) is sampled at ((j + 1) / 4, (i + 1) / 4).
-                    float dx = (j + 1) / 4f - 0.5f, dy = (i + 1) / 4f - 0.5f;
+                    // Pixel (j, i) is sampled at its centre ((j + 0.5) / 4, (i + 0.5) / 4).
+                    float dx = (j + 0.5f) / 4 - 0.5f, dy = (i + 0.5f) / 4 - 0.5f;
                     bool cutOff = dx * dx + dy * dy > 0.25f;
                     outside += cutOff ? 1 : 0;
                     Same(new Color(c.r, c.g, c.b, cutOff ? 0 : 1), cut.GetPixel(j, i));
                     Same(c, square.GetPixel(j, i));
                 }
             }
-            Assert.Equal(5, outside);
+            Assert.Equal(4, outside);
 
             // 2x2 to 4x4: pixel (j, i) samples u = j / 4, i.e. texel coordinate j / 2 - 0.5, so
             // odd j hits texel (j - 1) / 2, j = 2 lies halfway between texels 0 and 1, and j = 0

@@ -148,7 +148,7 @@ namespace Tests
             CALNORIX.EffectControlToLua.SetPlaybackSpeed(control, 2.5f);
             Assert.Equal(2.5f, G.GetGameObject(root).GetComponent<Nirvana.EffectControl>().PlaybackSpeed);
 
-            Assert.NotEqual(control, G.GetComponent(root, Control));
+            Assert.Equal(control, G.GetComponent(root, Control));
             string log = Errors(() => Assert.Equal(ToLuaAccelerator.NULL, G.GetComponent(root, Panel)));
             Assert.Contains("UIPanel", log);
             Assert.Equal(ToLuaAccelerator.NULL, G.TryGetComponent(root, Panel));

@@ -59,6 +59,7 @@ namespace Tests
             Engine.Step(0.1f);
             Assert.Equal(layers, RenderCamerHolder.now_layer);
             Assert.DoesNotContain(rtc.now_layer, RenderCamerHolder.layers);
+            Assert.True(model == null);
         }
 
         [Fact]
@@ -76,6 +77,16 @@ namespace Tests
             owner.SetActive(true);
             Assert.Same(model.transform, rtc.FindModel("pet"));
             Assert.Same(rtc.renderCamera.targetTexture, owner.GetComponent<UITexture>().mainTexture);
+            GameObject cat = Model();
+            rtc.ShowModel(cat, "cat");
+            Assert.True(rtc.DelModel("pet"));
+            Engine.Step(0.1f);
+            rtc.ChangeShowModel("cat");
+            Assert.True(cat.activeSelf);
+
+            GameObject idle = new GameObject("idle");
+            Create(idle);
+            Object.Destroy(idle);
 
             rtc.Release();
             Object.Destroy(owner);

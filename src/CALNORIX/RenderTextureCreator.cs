@@ -397,6 +397,7 @@ namespace CALNORIX
                     GameObject.Destroy(ModelGameObject[i]);
                 }
 
+                GameObject.Destroy(model);
                 return;
             }
 
@@ -460,6 +461,7 @@ namespace CALNORIX
 
 
                     {
+                        ModelGameObject.Remove(t.gameObject);
                         GameObject.Destroy(t.gameObject);
                     }
                 }
@@ -498,6 +500,7 @@ namespace CALNORIX
 
 
             {
+                ModelGameObject.Remove(t.gameObject);
                 GameObject.Destroy(t.gameObject);
                 return true;
             }
@@ -568,10 +571,11 @@ namespace CALNORIX
             cmr.farClipPlane = camera_farClipPlane;
 
             // Square texture of size×size. The param fields are zero unless SetRenderTextureParam
-            // and SetCameraParam were called before the first show.
+            // and SetCameraParam were called before the first show; until then the antiAl given
+            // to create sets the antialiasing, which is at least 1.
             RenderTexture render_tex = new RenderTexture(size, size, render_depthbuffer, (RenderTextureFormat)render_rendertextureformat);
 
-            render_tex.antiAliasing = render_antiAliasing;
+            render_tex.antiAliasing = System.Math.Max(1, render_antiAliasing != 0 ? render_antiAliasing : antiAl);
 
             render_tex.filterMode = (FilterMode)render_filtermodel;
 
@@ -889,7 +893,8 @@ namespace CALNORIX
         }
 
         /// <summary>
-        /// Runs again from OnDestroy; only the first run frees the layer.
+        /// Runs again from OnDestroy; only the first run frees the layer, if the creator took one,
+        /// and destroys the models shown.
         /// </summary>
         public void Release()
 
@@ -903,17 +908,19 @@ namespace CALNORIX
 
 
 
-            RenderCamerHolder.now_layer--;
-
-
-
-            RenderCamerHolder.layers.Remove(now_layer);
-
-
-
             if (destory_renderCamerHolder != null)
 
             {
+                RenderCamerHolder.now_layer--;
+
+
+
+                RenderCamerHolder.layers.Remove(now_layer);
+
+
+
+                DelModels();
+
                 s_renderDict = new Dictionary<string, int>();
 
 

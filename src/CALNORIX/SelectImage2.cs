@@ -44,10 +44,12 @@ namespace CALNORIX
             m_path2 = path2;
             if (m_fun != null)
             {
-                m_fun(path1);
-                // Cleared after the call so each callback fires once; a later pick with no
-                // callback will not reach the old one.
+                // Cleared before the call so each callback fires once; a later pick with no
+                // callback will not reach the old one, and a pick that the callback starts keeps
+                // its own.
+                StringFun fun = m_fun;
                 m_fun = null;
+                fun(path1);
             }
             Debug.LogError("图片路径：" + path1 + "  " + path2);
 

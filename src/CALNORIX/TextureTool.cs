@@ -22,10 +22,9 @@ namespace CALNORIX
             {
                 for (int j = 0; j < targetTexture.width; j++)
                 {
-                    // Samples at (j+1)/width, so for a width of 100 the columns map to 0.01..1.0
-                    // rather than 0..0.99.
-                    float x = (increX * (j + 1)); //点(j,i)对应的图片坐标（x,y）  
-                    float y = (increY * (i + 1));
+                    // Samples at the texel centre (j+0.5)/width, so each pixel keeps its own colour.
+                    float x = (increX * (j + 0.5f)); //点(j,i)对应的图片坐标（x,y）  
+                    float y = (increY * (i + 0.5f));
                     Color color = source.GetPixelBilinear(x, y);
 
                     //透明度为0  

@@ -132,8 +132,8 @@ namespace WelveZo
         }
 
         /// <summary>
-        /// Every transform under obj, itself included, takes the layer of parent, and obj's local
-        /// pose is then reset; the hierarchy is not changed.
+        /// Every transform under obj, itself included, takes the layer of parent (NULL keeps the
+        /// layers), and obj's local pose is then reset; the hierarchy is not changed.
         /// </summary>
         public static void ChangeLayer(int handle, int parent)
         {
@@ -146,7 +146,7 @@ namespace WelveZo
             //修改图层
             Transform[] allobj = obj.GetComponentsInChildren<Transform>();//得到所有子对象
             
-            for (int i = 0; i < allobj.Length; i++)
+            for (int i = 0; pTran != null && i < allobj.Length; i++)
             {
                 allobj[i].gameObject.layer = pTran.gameObject.layer;
             }
@@ -476,8 +476,8 @@ namespace WelveZo
 
 
         /// <summary>
-        /// Each call registers the component again under a new component handle, so repeated
-        /// lookups grow the holder's component map.
+        /// A component already registered on the holder keeps its handle; a new one is registered
+        /// under a new component handle.
         /// </summary>
         public static int TryGetComponent(int handle, int comTypeId)
         {

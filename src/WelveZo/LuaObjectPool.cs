@@ -101,6 +101,13 @@ namespace WelveZo
 					return ToLuaAccelerator.NULL;
 				}
 				int comHandle = ToLuaAccelerator.NULL;
+				foreach (KeyValuePair<int, Component> pair in m_Components)
+				{
+					if (pair.Value == com)
+					{
+						return pair.Key;
+					}
+				}
 				comHandle = AddComponent(com);
 				return comHandle;
 			}

@@ -42,8 +42,13 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Throws MissingReferenceException on a destroyed object, as Unity does.</summary>
         public void SetActive(bool value)
         {
+            if (m_Destroyed)
+            {
+                throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
+            }
             bool before = activeInHierarchy;
             m_ActiveSelf = value;
             Propagate(before);
