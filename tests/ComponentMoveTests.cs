@@ -6,7 +6,7 @@ using G = WelveZo.GameObjectToLua;
 
 namespace Tests
 {
-    /// <summary>Jobs 7, 8, 10, 14: camera move, curve flight, effect attaching, full-screen texture fit.</summary>
+    /// <summary>Camera move, curve flight, effect attaching, full-screen texture fit.</summary>
     public class ComponentMoveTests
     {
         static Vector3 Pos(int handle)

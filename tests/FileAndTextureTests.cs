@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 13, 15, 17: FileToolToLua, SelectImage2 and TextureTool.</summary>
+    /// <summary>FileToolToLua, SelectImage2 and TextureTool.</summary>
     public class FileAndTextureTests
     {
         static string NewRoot()

@@ -7,7 +7,7 @@ using G = WelveZo.GameObjectToLua;
 
 namespace Tests
 {
-    /// <summary>Jobs 1-5: scene objects by handle, as a Lua script drives them.</summary>
+    /// <summary>Scene objects by handle, as a Lua script drives them.</summary>
     public class HandleTests
     {
         const int Panel = 0, Sprite = 1, Box = 13, Control = 39, Widget = 45;
@@ -47,7 +47,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job1_HandlesCreateNameFindCopyParentActivateDestroy()
+        public void HandlesCreateNameFindCopyParentActivateDestroy()
         {
             LuaObjectPool pool = Pool();
             int root = G.New();
@@ -96,7 +96,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job2_TransformsThroughAMovedRotatedScaledParent()
+        public void TransformsThroughAMovedRotatedScaledParent()
         {
             Pool();
             int parent = G.New();
@@ -136,7 +136,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job3_ComponentsByTypeIdNameAndInChildren()
+        public void ComponentsByTypeIdNameAndInChildren()
         {
             LuaObjectPool pool = Pool();
             int root = G.New();
@@ -172,7 +172,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job4_BoxSizePanelDepthAndLayer()
+        public void BoxSizePanelDepthAndLayer()
         {
             LuaObjectPool pool = Pool();
             int root = G.New();
@@ -199,7 +199,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job5_PoolUpkeep()
+        public void PoolUpkeep()
         {
             LuaObjectPool pool = Pool();
             int a = G.New(), b = G.New(), c = G.New();

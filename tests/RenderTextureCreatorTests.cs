@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 20: a model preview in a UITexture, as a UI script drives it.</summary>
+    /// <summary>A model preview in a UITexture, as a UI script drives it.</summary>
     public class RenderTextureCreatorTests
     {
         /// <summary>A model whose ActorObject's top point is at y = 4.</summary>

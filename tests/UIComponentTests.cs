@@ -4,10 +4,9 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 16, 18, 19: the UI components on the views their callers build, frame by frame.</summary>
+    /// <summary>The UI components on the views their callers build, frame by frame.</summary>
     public class UIComponentTests
     {
-        /// <summary>Job 16.</summary>
         [Fact]
         public void SpriteAnimToolShowsFramesInTurn()
         {
@@ -36,7 +35,6 @@ namespace Tests
             Engine.Step(0);
         }
 
-        /// <summary>Job 18.</summary>
         [Fact]
         public void UIDownUpViewScrollsToNewItemsUntilDragged()
         {
@@ -91,7 +89,6 @@ namespace Tests
             }
         }
 
-        /// <summary>Job 19.</summary>
         [Fact]
         public void UIEffectClipGivesMaterialsTheProjectedClip()
         {
