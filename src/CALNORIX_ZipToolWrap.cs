@@ -36,11 +36,11 @@ public class CALNORIX_ZipToolWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
-			byte[] first = ToLua.CheckByteBuffer(L, 1);
+			byte[] data = ToLua.CheckByteBuffer(L, 1);
 			// The Lua number is truncated toward zero by the cast, so a fractional value such as
 			// 5.9 arrives as 5.
-			int second = (int)LuaDLL.luaL_checknumber(L, 2);
-			byte[] o = ZipTool.BZIP2Compress(first, second);
+			int level = (int)LuaDLL.luaL_checknumber(L, 2);
+			byte[] o = ZipTool.BZIP2Compress(data, level);
 			ToLua.Push(L, o);
 			result = 1;
 		}
@@ -60,8 +60,8 @@ public class CALNORIX_ZipToolWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
-			byte[] first = ToLua.CheckByteBuffer(L, 1);
-			byte[] o = ZipTool.BZIP2DeCompress(first);
+			byte[] data = ToLua.CheckByteBuffer(L, 1);
+			byte[] o = ZipTool.BZIP2DeCompress(data);
 			ToLua.Push(L, o);
 			result = 1;
 		}
@@ -79,8 +79,8 @@ public class CALNORIX_ZipToolWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
-			byte[] first = ToLua.CheckByteBuffer(L, 1);
-			byte[] o = ZipTool.GZIPCompress(first);
+			byte[] data = ToLua.CheckByteBuffer(L, 1);
+			byte[] o = ZipTool.GZIPCompress(data);
 			ToLua.Push(L, o);
 			result = 1;
 		}
@@ -98,8 +98,8 @@ public class CALNORIX_ZipToolWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 1);
-			byte[] first = ToLua.CheckByteBuffer(L, 1);
-			byte[] o = ZipTool.GZIPDecompress(first);
+			byte[] data = ToLua.CheckByteBuffer(L, 1);
+			byte[] o = ZipTool.GZIPDecompress(data);
 			ToLua.Push(L, o);
 			result = 1;
 		}
@@ -117,11 +117,11 @@ public class CALNORIX_ZipToolWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 4);
-			string first = ToLua.CheckString(L, 1);
-			string second = ToLua.CheckString(L, 2);
-			bool third = LuaDLL.luaL_checkboolean(L, 3);
-			string fourth = ToLua.CheckString(L, 4);
-			ZipTool.CreateZip(first, second, third, fourth);
+			string zipFileName = ToLua.CheckString(L, 1);
+			string sourceDirectory = ToLua.CheckString(L, 2);
+			bool recurse = LuaDLL.luaL_checkboolean(L, 3);
+			string fileFilter = ToLua.CheckString(L, 4);
+			ZipTool.CreateZip(zipFileName, sourceDirectory, recurse, fileFilter);
 			// Nothing is pushed, so the Lua caller receives no return values.
 			result = 0;
 		}
@@ -139,10 +139,10 @@ public class CALNORIX_ZipToolWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 3);
-			string first = ToLua.CheckString(L, 1);
-			string second = ToLua.CheckString(L, 2);
-			string third = ToLua.CheckString(L, 3);
-			ZipTool.ExtractZip(first, second, third);
+			string zipFileName = ToLua.CheckString(L, 1);
+			string targetDirectory = ToLua.CheckString(L, 2);
+			string fileFilter = ToLua.CheckString(L, 3);
+			ZipTool.ExtractZip(zipFileName, targetDirectory, fileFilter);
 			result = 0;
 		}
 		catch (Exception e)
@@ -159,11 +159,11 @@ public class CALNORIX_ZipToolWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 3);
-			string first = ToLua.CheckString(L, 1);
-			string second = ToLua.CheckString(L, 2);
+			string fileName = ToLua.CheckString(L, 1);
+			string zipFileName = ToLua.CheckString(L, 2);
 			// The third argument is truncated to an int, as in BZIP2Compress.
-			int third = (int)LuaDLL.luaL_checknumber(L, 3);
-			bool value = ZipTool.CompressFile(first, second, third);
+			int level = (int)LuaDLL.luaL_checknumber(L, 3);
+			bool value = ZipTool.CompressFile(fileName, zipFileName, level);
 			LuaDLL.lua_pushboolean(L, value);
 			result = 1;
 		}
@@ -181,11 +181,11 @@ public class CALNORIX_ZipToolWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 4);
-			string first = ToLua.CheckString(L, 1);
-			string second = ToLua.CheckString(L, 2);
-			string third = ToLua.CheckString(L, 3);
-			bool fourth = LuaDLL.luaL_checkboolean(L, 4);
-			ZipTool.ZipInfo o = ZipTool.ZipDirectory(first, second, third, fourth);
+			string directory = ToLua.CheckString(L, 1);
+			string zipFileName = ToLua.CheckString(L, 2);
+			string fileFilter = ToLua.CheckString(L, 3);
+			bool recurse = LuaDLL.luaL_checkboolean(L, 4);
+			ZipTool.ZipInfo o = ZipTool.ZipDirectory(directory, zipFileName, fileFilter, recurse);
 			// PushObject wraps the ZipInfo as userdata, so Lua reads its members through ZipInfo's
 			// own binding.
 			ToLua.PushObject(L, o);
@@ -205,9 +205,9 @@ public class CALNORIX_ZipToolWrap
 		try
 		{
 			ToLua.CheckArgsCount(L, 2);
-			string first = ToLua.CheckString(L, 1);
-			string second = ToLua.CheckString(L, 2);
-			bool value = ZipTool.UnZipFileSync(first, second);
+			string dir = ToLua.CheckString(L, 1);
+			string file = ToLua.CheckString(L, 2);
+			bool value = ZipTool.UnZipFileSync(dir, file);
 			LuaDLL.lua_pushboolean(L, value);
 			result = 1;
 		}
