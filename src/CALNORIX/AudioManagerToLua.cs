@@ -92,14 +92,14 @@ public class AudioManagerToLua {
 
 	public static AudioPlayer PlayTransEffectByAudioItemWithPlayer(AudioItem item, int posObj)
     {
-        Transform tid = WelveZo.LuaObjectPool.singleton().GetTransform(posObj);
-        return MonoSingleton<AudioManager>.Singleton().PlayEffect(item, tid);
+        Transform tran = WelveZo.LuaObjectPool.singleton().GetTransform(posObj);
+        return MonoSingleton<AudioManager>.Singleton().PlayEffect(item, tran);
     }
 
 	public static void PlayTransEffectByAssetId(AssetID assetID, int posObj)
     {
-        Transform tid = WelveZo.LuaObjectPool.singleton().GetTransform(posObj);
-        MonoSingleton<AudioManager>.Singleton().PlayEffect(assetID, tid);
+        Transform tran = WelveZo.LuaObjectPool.singleton().GetTransform(posObj);
+        MonoSingleton<AudioManager>.Singleton().PlayEffect(assetID, tran);
     }
 }
 }

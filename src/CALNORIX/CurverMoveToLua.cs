@@ -10,36 +10,36 @@ namespace CALNORIX
 /// </summary>
 public class CurverMoveToLua : ComponentToLua<CurverMove>
 {
-    public static void SetPos(int comHandl,int tobjhangle,LuaFunction func)
+    public static void SetPos(int comHandle,int tobjHandle,LuaFunction func)
     {
-    	CurverMove cm=GetCom(comHandl);
+    	CurverMove cm=GetCom(comHandle);
     	Transform tobj=null;
         // The NULL handle passes a null target rather than looking it up in the pool.
-        if(tobjhangle!=ToLuaAccelerator.NULL)
+        if(tobjHandle!=ToLuaAccelerator.NULL)
 	   	{
-	  		 tobj=LuaObjectPool.singleton().GetTransform(tobjhangle);
+	  		 tobj=LuaObjectPool.singleton().GetTransform(tobjHandle);
 	   	}
 
         cm.SetPos(tobj, func);
     }
 
-	public static void SetTime(int comHandl,float time)
+	public static void SetTime(int comHandle,float time)
     {
-    	CurverMove cm=GetCom(comHandl);
+    	CurverMove cm=GetCom(comHandle);
     	cm.time = time;
 
     }
 
-    public static void SetRandX(int comHandl,Vector2 randX)
+    public static void SetRandX(int comHandle,Vector2 randX)
     {
-    	CurverMove cm=GetCom(comHandl);
+    	CurverMove cm=GetCom(comHandle);
     	cm.randX =randX;
 
     }
 
-    public static void SetRandY(int comHandl,Vector2 randY)
+    public static void SetRandY(int comHandle,Vector2 randY)
     {
-    	CurverMove cm=GetCom(comHandl);
+    	CurverMove cm=GetCom(comHandle);
         cm.randY = randY;
     }
 

@@ -54,10 +54,10 @@ public class EffectControlToLua : ComponentToLua<EffectControl>
         }
 
         
-        public static void SetPlaybackSpeed(int handle,float spped)
+        public static void SetPlaybackSpeed(int handle,float speed)
         {
             EffectControl ec = GetCom(handle);
-            ec.PlaybackSpeed = spped;
+            ec.PlaybackSpeed = speed;
         }
 
         public static void EstimateDuration(int handle)

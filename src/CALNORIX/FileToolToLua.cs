@@ -29,9 +29,9 @@ public class FileToolToLua
     {
         return File.Exists(path);
     }
-    public static void MoveFile(string srcPath, string dirPath)
+    public static void MoveFile(string srcPath, string dstPath)
     {
-        FileTool.MoveFile(srcPath,dirPath);
+        FileTool.MoveFile(srcPath,dstPath);
 
     }
 

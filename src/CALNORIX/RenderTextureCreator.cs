@@ -268,7 +268,7 @@ namespace CALNORIX
         /// 渲染真正显示
         /// </summary>
         /// <param name="model"></param>
-        private void TureShowModel(GameObject model, string name, bool adjust = false, float base_height = 2.0f)
+        private void TrueShowModel(GameObject model, string name, bool adjust = false, float base_height = 2.0f)
 
         {
             // The model must be under the rig's type node before layers and the local transform
@@ -436,7 +436,7 @@ namespace CALNORIX
 
 
 
-            TureShowModel(model, name, adjust, base_height);
+            TrueShowModel(model, name, adjust, base_height);
 
             add_model = null;
 
@@ -830,7 +830,7 @@ namespace CALNORIX
 
 
 
-                TureShowModel(add_model, model_name, model_adjust, model_base_height);
+                TrueShowModel(add_model, model_name, model_adjust, model_base_height);
 
                 is_first_create = false;
             }

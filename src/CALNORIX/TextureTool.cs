@@ -17,7 +17,7 @@ namespace CALNORIX
             // Compared against squared distance to skip a square root. The default 0.5 gives a
             // circle touching the edges. 2 gives radius squared 4, which no point in the unit
             // square exceeds, so nothing is cut.
-            float radiusSqrt = radius * radius;
+            float radiusSquared = radius * radius;
             for (int i = 0; i < targetTexture.height; i++)
             {
                 for (int j = 0; j < targetTexture.width; j++)
@@ -28,7 +28,7 @@ namespace CALNORIX
                     Color color = source.GetPixelBilinear(x, y);
 
                     //透明度为0  
-                    if (((x - 0.5f) * (x - 0.5f) + (y - 0.5f) * (y - 0.5f)) > radiusSqrt)
+                    if (((x - 0.5f) * (x - 0.5f) + (y - 0.5f) * (y - 0.5f)) > radiusSquared)
                     {
                         // Pixels outside the circle keep their colour but become fully
                         // transparent.

@@ -314,10 +314,10 @@ namespace WelveZo
             return tran.TransformPoint(pos);
         }
 
-        public static Vector3 InverseTransformPoint(int handle, Vector3 dir)
+        public static Vector3 InverseTransformPoint(int handle, Vector3 pos)
         {
             Transform tran = LuaObjectPool.singleton().GetTransform(handle);
-            return tran.InverseTransformPoint(dir);
+            return tran.InverseTransformPoint(pos);
         }
 
 
@@ -658,30 +658,30 @@ namespace WelveZo
 		/// <summary>
 		/// The vector that the two getters below return and the two setters set.
 		/// </summary>
-		static Vector3 v = new Vector3(1.2f,1.5f,2.6f);
+		static Vector3 s_LocalPosition = new Vector3(1.2f,1.5f,2.6f);
 
 
 
 		public static Vector3 GetVector3LocalPosition()
 		{
-			return v;
+			return s_LocalPosition;
 		}
 
 		public static void GetInt3LocalPosition(out float x,out float y,out float z)
 		{
-			x=v.x;
-			y=v.y;
-			z=v.z;
+			x=s_LocalPosition.x;
+			y=s_LocalPosition.y;
+			z=s_LocalPosition.z;
 		}
 
-		public static void setVector3LocalPosition(Vector3 x)
+		public static void setVector3LocalPosition(Vector3 pos)
 		{
-			v = x;
+			s_LocalPosition = pos;
 		}
 
 		public static void setInt3LocalPosition(float x,float y,float z)
 		{
-			v = new Vector3(x, y, z);
+			s_LocalPosition = new Vector3(x, y, z);
 		}
 
         /// <summary>

@@ -71,7 +71,7 @@ namespace WelveZo
 				m_Childs.Add(handle);
 			}
 			
-			internal void removeChilld(int handle)
+			internal void removeChild(int handle)
 			{
 				m_Childs.Remove(handle);
 			}
@@ -83,12 +83,12 @@ namespace WelveZo
 			/// </summary>
 			public static int comHandleToObjHandle(int comHandle)
 			{
-				return comHandle / LuaObjectPool.S_ComponnentHandleStart;
+				return comHandle / LuaObjectPool.S_ComponentHandleStart;
 			}
 
 			public int AddComponent(Component com)
 			{
-				int comHandle = componentCount++ + LuaObjectPool.S_ComponnentHandleStart * handle;
+				int comHandle = componentCount++ + LuaObjectPool.S_ComponentHandleStart * handle;
 				m_Components.Add(comHandle, com);
 				return comHandle;
 			}
@@ -219,7 +219,7 @@ namespace WelveZo
 			}
 		}
 
-		private static readonly int S_ComponnentHandleStart = 10000;
+		private static readonly int S_ComponentHandleStart = 10000;
 
 
 
@@ -331,7 +331,7 @@ namespace WelveZo
 			if (holder.parent != ToLuaAccelerator.NULL)
 			{
 				LuaObjectPool.ObjHolder pholder = m_Pool[holder.parent - 1];
-				pholder.removeChilld(handle);
+				pholder.removeChild(handle);
 			}
 			if (parent != ToLuaAccelerator.NULL)
 			{
@@ -372,20 +372,20 @@ namespace WelveZo
 
 		
 		/// <summary>
-		/// dettachParent is false when a parent frees its own children, so the parent does not edit
+		/// detachParent is false when a parent frees its own children, so the parent does not edit
 		/// the list it is iterating over.
 		/// </summary>
-		private bool removeObjRef(int handle, bool dettachParent)
+		private bool removeObjRef(int handle, bool detachParent)
 		{
 			LuaObjectPool.ObjHolder holder = m_Pool[handle-1];
 			if (holder != null)
 			{
-				if(dettachParent &&  holder.parent != ToLuaAccelerator.NULL)
+				if(detachParent &&  holder.parent != ToLuaAccelerator.NULL)
 				{
 					LuaObjectPool.ObjHolder pholder = m_Pool[holder.parent - 1];
 					if (pholder != null)
 					{
-						pholder.removeChilld(handle);	
+						pholder.removeChild(handle);	
 					}
 				}
 				
