@@ -22,12 +22,12 @@ namespace WelveZo
 				m_Pool = pool;
 			}
 
-			public static LuaObjectPool.ObjHolder create(LuaObjectPool pool)
+			public static ObjHolder create(LuaObjectPool pool)
 			{
-				return new LuaObjectPool.ObjHolder(pool);
+				return new ObjHolder(pool);
 			}
 
-			public static void destroy(LuaObjectPool.ObjHolder holder)
+			public static void destroy(ObjHolder holder)
 			{
 				holder.destroy();
 			}
@@ -83,12 +83,12 @@ namespace WelveZo
 			/// </summary>
 			public static int comHandleToObjHandle(int comHandle)
 			{
-				return comHandle / LuaObjectPool.S_ComponentHandleStart;
+				return comHandle / S_ComponentHandleStart;
 			}
 
 			public int AddComponent(Component com)
 			{
-				int comHandle = componentCount++ + LuaObjectPool.S_ComponentHandleStart * handle;
+				int comHandle = componentCount++ + S_ComponentHandleStart * handle;
 				m_Components.Add(comHandle, com);
 				return comHandle;
 			}
@@ -100,7 +100,6 @@ namespace WelveZo
 				{
 					return ToLuaAccelerator.NULL;
 				}
-				int comHandle = ToLuaAccelerator.NULL;
 				foreach (KeyValuePair<int, Component> pair in m_Components)
 				{
 					if (pair.Value == com)
@@ -108,8 +107,7 @@ namespace WelveZo
 						return pair.Key;
 					}
 				}
-				comHandle = AddComponent(com);
-				return comHandle;
+				return AddComponent(com);
 			}
 
 			public Component GetComponent(int comHandle)
@@ -142,16 +140,14 @@ namespace WelveZo
         /// </summary>
         public void CleanPool()
         {
-            int count = 0;
             for (int j = 0; j != m_Pool.size; j++)
             {
-				LuaObjectPool.ObjHolder holder = m_Pool[j];
+				ObjHolder holder = m_Pool[j];
 				if (holder != null)
                 {
                     if (holder.obj == null)
                     {
                         DestroyGameObject(holder.handle);
-                        count++;
                     }
                 }
             }     
@@ -161,7 +157,7 @@ namespace WelveZo
         {
             for (int j = 0; j != m_Pool.size; j++)
             {
-				LuaObjectPool.ObjHolder holder = m_Pool[j];
+				ObjHolder holder = m_Pool[j];
 				if (holder != null)
 				{
 	                if (holder.obj != null)
@@ -182,7 +178,7 @@ namespace WelveZo
 			// reset so the next singleton() call starts empty.
 			for(int i = 0; i != m_Pool.size; i++)
 			{
-				LuaObjectPool.ObjHolder holder = m_Pool[i];
+				ObjHolder holder = m_Pool[i];
 				if (holder != null)
 				{
 					holder.m_Pool = null;
@@ -231,7 +227,7 @@ namespace WelveZo
         {
             for (int j = 0; j != m_Pool.size; j++)
             {
-				LuaObjectPool.ObjHolder holder = m_Pool[j];
+				ObjHolder holder = m_Pool[j];
 				if (holder != null)
 				{
 	                if (holder.obj == obj)
@@ -241,8 +237,7 @@ namespace WelveZo
 				}
             }
             //没有找到从，则加入池子
-            int handle = addToPool(obj, ToLuaAccelerator.NULL);
-            return handle;
+            return addToPool(obj, ToLuaAccelerator.NULL);
         }
 
 		/// <summary>
@@ -255,15 +250,13 @@ namespace WelveZo
 		
 		public int NewGameObject(GameObject obj, int parent = ToLuaAccelerator.NULL)
 		{
-			int handle = addToPool(obj, parent);
-			return handle;
+			return addToPool(obj, parent);
 		}
 		
 		
 		public int ForceNewGameObject(GameObject obj, int parent = ToLuaAccelerator.NULL)
 		{
-			int handle = addToPool(obj, parent);
-			return handle;
+			return addToPool(obj, parent);
 		}
 		
 
@@ -275,7 +268,7 @@ namespace WelveZo
 		{
 			// handle must be between 1 and the pool size; a freed handle gives null with a logged
 			// error, because its slot may be reused by a later add.
-			LuaObjectPool.ObjHolder holder = m_Pool[handle-1];
+			ObjHolder holder = m_Pool[handle-1];
 			if (holder != null)
 			{
 				return holder.obj;
@@ -289,7 +282,7 @@ namespace WelveZo
 		
 		public int GetGameObjectHandle(int handle)
 		{
-			LuaObjectPool.ObjHolder holder = m_Pool[handle-1];
+			ObjHolder holder = m_Pool[handle-1];
 			if (holder != null)
 			{
 				return holder.handle;
@@ -297,13 +290,13 @@ namespace WelveZo
 			else
 			{
 				ToLuaAccelerator.LogError("LuaObjectPool::GetGameObject get NULL!obj handle=" + handle);
-				return 0;
+				return ToLuaAccelerator.NULL;
 			}
 		}
 		
 		public Transform GetTransform(int handle)
 		{			
-			LuaObjectPool.ObjHolder holder = m_Pool[handle-1];
+			ObjHolder holder = m_Pool[handle-1];
 			if (holder != null)
 			{
 				return holder.tran;
@@ -327,15 +320,15 @@ namespace WelveZo
 		/// </summary>
 		public void SetParent(int handle, int parent)
 		{
-			LuaObjectPool.ObjHolder holder = m_Pool[handle-1];
+			ObjHolder holder = m_Pool[handle-1];
 			if (holder.parent != ToLuaAccelerator.NULL)
 			{
-				LuaObjectPool.ObjHolder pholder = m_Pool[holder.parent - 1];
+				ObjHolder pholder = m_Pool[holder.parent - 1];
 				pholder.removeChild(handle);
 			}
 			if (parent != ToLuaAccelerator.NULL)
 			{
-				LuaObjectPool.ObjHolder pholder = m_Pool[parent - 1];
+				ObjHolder pholder = m_Pool[parent - 1];
 				pholder.addChild(handle);
 			}
 			holder.parent = parent;
@@ -343,30 +336,28 @@ namespace WelveZo
 		
 		public int AddComponent(int handle, Component com)
 		{
-			LuaObjectPool.ObjHolder holder = m_Pool[handle-1];
-			int comHandle = holder.AddComponent(com);
-			return comHandle;
+			ObjHolder holder = m_Pool[handle-1];
+			return holder.AddComponent(com);
 		}
 		
 		public int GetComponent(int handle, Type t)
 		{
-			LuaObjectPool.ObjHolder holder = m_Pool[handle-1];
-			int comHandle = holder.GetComponent(t);
-			return comHandle;
+			ObjHolder holder = m_Pool[handle-1];
+			return holder.GetComponent(t);
 		}
 		
 		public Component GetComponent(int comHandle)
 		{
-			int handle = LuaObjectPool.ObjHolder.comHandleToObjHandle(comHandle);
-			LuaObjectPool.ObjHolder holder = m_Pool[handle-1];
+			int handle = ObjHolder.comHandleToObjHandle(comHandle);
+			ObjHolder holder = m_Pool[handle-1];
 			
 			return holder.GetComponent(comHandle); 
 		}
 		
 		public void DestroyComponent(int comHandle)
 		{
-			int handle = LuaObjectPool.ObjHolder.comHandleToObjHandle(comHandle);
-			LuaObjectPool.ObjHolder holder = m_Pool[handle - 1];
+			int handle = ObjHolder.comHandleToObjHandle(comHandle);
+			ObjHolder holder = m_Pool[handle - 1];
 			holder.RemoveComponent(comHandle);
 		}
 
@@ -377,20 +368,19 @@ namespace WelveZo
 		/// </summary>
 		private bool removeObjRef(int handle, bool detachParent)
 		{
-			LuaObjectPool.ObjHolder holder = m_Pool[handle-1];
+			ObjHolder holder = m_Pool[handle-1];
 			if (holder != null)
 			{
 				if(detachParent &&  holder.parent != ToLuaAccelerator.NULL)
 				{
-					LuaObjectPool.ObjHolder pholder = m_Pool[holder.parent - 1];
+					ObjHolder pholder = m_Pool[holder.parent - 1];
 					if (pholder != null)
 					{
 						pholder.removeChild(handle);	
 					}
 				}
 				
-				LuaObjectPool.ObjHolder.destroy(holder);//析构holder
-				holder = null;
+				ObjHolder.destroy(holder);//析构holder
 				m_Pool[handle-1] =  null;
 				// The freed index is queued for reuse, so an old handle can later point at an
 				// unrelated object.
@@ -406,7 +396,7 @@ namespace WelveZo
 		
 		private int addToPool(GameObject obj, int parent)
 		{
-			LuaObjectPool.ObjHolder holder = LuaObjectPool.ObjHolder.create(this);
+			ObjHolder holder = ObjHolder.create(this);
 			holder.obj = obj;
 			
 			// Freed slots are reused first in first out; otherwise the list grows, and the new
@@ -433,7 +423,7 @@ namespace WelveZo
             return holder.handle;
 		}
 		
-		private BetterList<LuaObjectPool.ObjHolder> m_Pool = new BetterList<LuaObjectPool.ObjHolder>();
-		private System.Collections.Generic.Queue<int>  m_FreeIndex = new System.Collections.Generic.Queue<int>();
+		private BetterList<ObjHolder> m_Pool = new BetterList<ObjHolder>();
+		private Queue<int>  m_FreeIndex = new Queue<int>();
 	}
 }
