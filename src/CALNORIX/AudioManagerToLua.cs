@@ -92,13 +92,13 @@ public class AudioManagerToLua {
 
 	public static AudioPlayer PlayTransEffectByAudioItemWithPlayer(AudioItem item, int posObj)
     {
-        Transform tran = WelveZo.LuaObjectPool.singleton().GetTransform(posObj);
+        Transform tran = LuaObjectPool.singleton().GetTransform(posObj);
         return MonoSingleton<AudioManager>.Singleton().PlayEffect(item, tran);
     }
 
 	public static void PlayTransEffectByAssetId(AssetID assetID, int posObj)
     {
-        Transform tran = WelveZo.LuaObjectPool.singleton().GetTransform(posObj);
+        Transform tran = LuaObjectPool.singleton().GetTransform(posObj);
         MonoSingleton<AudioManager>.Singleton().PlayEffect(assetID, tran);
     }
 }

@@ -49,8 +49,7 @@ public class EffectManagerToLua
 
     public static int CanPlay(int effId)
     {
-        bool flag = MonoSingleton<EffectManager>.Singleton().CanPlay(effId);
-        return ToLuaAccelerator.boolToInt(flag);
+        return ToLuaAccelerator.boolToInt(MonoSingleton<EffectManager>.Singleton().CanPlay(effId));
     }
 
     public static void SetFilterLevel(int filterLevel)

@@ -550,9 +550,9 @@ namespace CALNORIX
 
 
 
-            s_renderCamerHolder.transform.localPosition = Vector3.zero;
+            s_renderCamerHolder.localPosition = Vector3.zero;
 
-            s_renderCamerHolder.transform.localRotation = Quaternion.identity;
+            s_renderCamerHolder.localRotation = Quaternion.identity;
 
             MonoSingleton<ResidentObjectManager>.Singleton().ResidentObject(s_renderCamerHolder.gameObject);
 
@@ -612,25 +612,11 @@ namespace CALNORIX
 
             m_uiTexture = tex_owner.GetComponent<UITexture>();
 
-            int width = m_uiTexture.width;
-
-            int height = m_uiTexture.height;
-
-
-
-            Transform tt = null;
-
-
-            tt = s_renderCamerHolder.Find(type);
-
-
-
-
 
 
             m_uiTexture.mainTexture = render_tex;
 
-            parent = tt;
+            parent = s_renderCamerHolder.Find(type);
 
 
 
@@ -646,12 +632,9 @@ namespace CALNORIX
 
             RenderCamerHolder.SetLight();
 
-            float uvOffsetRate = uvRate;
-
-
             // Crops uvRate of the width, half from each side. For example, 0.2 shows u from 0.1 to
             // 0.9.
-            m_uiTexture.uvRect = new Rect(uvOffsetRate / 2, 0, 1 - uvOffsetRate, 1); //改掉rect
+            m_uiTexture.uvRect = new Rect(uvRate / 2, 0, 1 - uvRate, 1); //改掉rect
 
 
             m_renderCamera = cmr;

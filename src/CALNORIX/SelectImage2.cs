@@ -26,14 +26,14 @@ namespace CALNORIX
             // The new callback replaces any earlier one that has not fired yet, so only the latest
             // caller is notified.
             m_fun = sf;
-            Nirvana.ImagePicker.PickFromPhoto(pickSize, scaleSize, SavePath);
+            ImagePicker.PickFromPhoto(pickSize, scaleSize, SavePath);
         }
 
         // 拍照
         public static void SelectFromCamera(int pickSize = 100, int scaleSize = 1, StringFun sf = null)
         {
             m_fun = sf;
-            Nirvana.ImagePicker.PickFromCamera(pickSize, scaleSize, SavePath);
+            ImagePicker.PickFromCamera(pickSize, scaleSize, SavePath);
         }
 
         // 拿到图片保存路径

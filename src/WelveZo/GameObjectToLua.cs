@@ -14,8 +14,7 @@ namespace WelveZo
         public static int New()
         {
             GameObject obj = new GameObject();
-            int handle = LuaObjectPool.singleton().NewGameObject(obj, ToLuaAccelerator.NULL);
-            return handle;
+            return LuaObjectPool.singleton().NewGameObject(obj, ToLuaAccelerator.NULL);
         }
 
         public static string GetName(int handle)
@@ -61,9 +60,7 @@ namespace WelveZo
             GameObject obj = LuaObjectPool.singleton().GetGameObject(handle);
             GameObject newObj = GameObject.Instantiate(obj);
             newObj.name = obj.name;
-            int outHandle = LuaObjectPool.singleton().NewGameObject(newObj, ToLuaAccelerator.NULL);
-
-            return outHandle;
+            return LuaObjectPool.singleton().NewGameObject(newObj, ToLuaAccelerator.NULL);
         }
         /// <summary>
         /// parent is dereferenced without a NULL check, so this call needs a live parent handle;
@@ -183,8 +180,7 @@ namespace WelveZo
             {
                 return ToLuaAccelerator.NULL;
             }
-            int outHandle = LuaObjectPool.singleton().GetGameObjectHandle(tran.gameObject, handle);
-            return outHandle;
+            return LuaObjectPool.singleton().GetGameObjectHandle(tran.gameObject, handle);
         }
 
         /// <summary>
@@ -273,15 +269,13 @@ namespace WelveZo
         public static Vector3 GetLocalEulerAngles(int handle)
         {
             Transform tran = LuaObjectPool.singleton().GetTransform(handle);
-            Vector3 angle = tran.localEulerAngles;
-            return angle;
+            return tran.localEulerAngles;
         }
 
         public static Vector3 GetForward(int handle)
         {
             Transform tran = LuaObjectPool.singleton().GetTransform(handle);
-            Vector3 forward = tran.forward;
-            return forward;
+            return tran.forward;
         }
 
         public static void SetForward(int handle, Vector3 forward)
@@ -401,8 +395,7 @@ namespace WelveZo
             Type t = getType(comTypeId);
             GameObject go = LuaObjectPool.singleton().GetGameObject(handle);   
             Component com = go.AddComponent(t);
-            int comHandle = LuaObjectPool.singleton().AddComponent(handle, com);
-            return comHandle;
+            return LuaObjectPool.singleton().AddComponent(handle, com);
         }
 
 
@@ -423,8 +416,7 @@ namespace WelveZo
         {
             GameObject go = LuaObjectPool.singleton().GetGameObject(handle);
             Component com = go.AddComponent(type);
-            int comHandle = LuaObjectPool.singleton().AddComponent(handle, com);
-            return comHandle;
+            return LuaObjectPool.singleton().AddComponent(handle, com);
         }
 
 
@@ -452,8 +444,7 @@ namespace WelveZo
             {
                 return ToLuaAccelerator.NULL;
             }
-            int comHandle = LuaObjectPool.singleton().GetComponent(handle, com.GetType());
-            return comHandle;
+            return LuaObjectPool.singleton().GetComponent(handle, com.GetType());
         }        
 
         /// <summary>
@@ -470,8 +461,7 @@ namespace WelveZo
             {
                 return ToLuaAccelerator.NULL;
             }
-            int comHandle = LuaObjectPool.singleton().GetGameObjectHandle(com.gameObject, ToLuaAccelerator.NULL);
-            return comHandle;
+            return LuaObjectPool.singleton().GetGameObjectHandle(com.gameObject, ToLuaAccelerator.NULL);
         }  
 
 
@@ -488,14 +478,13 @@ namespace WelveZo
             {
                 return ToLuaAccelerator.NULL;
             }
-            int comHandle = LuaObjectPool.singleton().GetComponent(handle, t);
-            return comHandle;
+            return LuaObjectPool.singleton().GetComponent(handle, t);
         }
 
 
         public static int GetAndAddComponent(int handle, int comTypeId)
         {
-            int comHandle = 0;
+            int comHandle;
             Type t = s_ComponentTypes[comTypeId];
             GameObject go = LuaObjectPool.singleton().GetGameObject(handle);
             Component com = go.GetComponent(t);
@@ -622,8 +611,7 @@ namespace WelveZo
         {
             Transform tran = LuaObjectPool.singleton().GetTransform(handle);
             Transform child = tran.GetChild(index);
-            int outHandle = LuaObjectPool.singleton().GetGameObjectHandle(child.gameObject, handle);
-            return outHandle;
+            return LuaObjectPool.singleton().GetGameObjectHandle(child.gameObject, handle);
         }
 
         public static void SetActive(int handle, int active)
@@ -640,8 +628,7 @@ namespace WelveZo
 
         public static GameObject GetGameObject(int handle)
         {
-            GameObject obj = LuaObjectPool.singleton().GetGameObject(handle);
-            return obj;
+            return LuaObjectPool.singleton().GetGameObject(handle);
         }
 
         /// <summary>
@@ -650,7 +637,7 @@ namespace WelveZo
         public static void DontDestroyOnLoad(int handle)
         {
             GameObject obj = LuaObjectPool.singleton().GetGameObject(handle);
-            CALNORIX.MonoSingleton<CALNORIX.ResidentObjectManager>.Singleton().ResidentObject(obj); 
+            MonoSingleton<ResidentObjectManager>.Singleton().ResidentObject(obj); 
         }
 
 
