@@ -15,8 +15,8 @@ public class EffectAttacherToLua : ComponentToLua<EffectAttacher>
     public static void CombineData(int attacherHandle, string key, int dataSourceHandle, int filterSource, int transfer)
     {
         EffectAttacher ea = GetCom(attacherHandle);
-        EffectAttacher ad = GetCom(dataSourceHandle);
-        ea.CombineData(key, ad, ToLuaAccelerator.intToBool(filterSource), ToLuaAccelerator.intToBool(transfer));
+        EffectAttacher dataSource = GetCom(dataSourceHandle);
+        ea.CombineData(key, dataSource, ToLuaAccelerator.intToBool(filterSource), ToLuaAccelerator.intToBool(transfer));
     }
 
     public static void CleanData(int attacherHandle, string key)
